@@ -309,7 +309,7 @@ namespace StarterGame2D
             fire.Position = SceneObject.Position;
 
 
-            T2DParticleEffect smoke = FireParticle.Clone() as T2DParticleEffect;
+            T2DParticleEffect smoke = SmokeParticle.Clone() as T2DParticleEffect;
             smoke.Position = SceneObject.Position;
 
             TorqueObjectDatabase.Instance.Register(fire);

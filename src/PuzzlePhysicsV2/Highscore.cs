@@ -14,4 +14,13 @@ namespace PuzzlePhysicsV2
     /// Gets the component whose scores changed and its highest entry.
     /// </summary>
     public delegate void HighscoresChanged(HighscoreComponent sender, Highscore highestScore);
+
+    /// <summary>
+    /// One entry of the highscore table.
+    /// </summary>
+    public struct Highscore
+    {
+        public string Gamer;
+        public int Score;
+    }
 }
