@@ -14,7 +14,7 @@ namespace PuzzlePhysicsV2
         /// <summary>
         /// The most entries kept, as many as the highscore screen shows.
         /// </summary>
-        public const int MaxEntries = 50;
+        private const int MaxEntries = 50;
 
         private List<Highscore> m_axHighscores = new List<Highscore>();
         private string m_sFolder;
