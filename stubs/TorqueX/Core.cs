@@ -125,7 +125,7 @@ namespace GarageGames.Torque.Core
         {
             obj.m_sScene = m_asLoadedScenes.LastOrDefault();
             m_axObjects.Add(obj);
-            foreach (TorqueComponent xComponent in obj.Components.ToList())
+            foreach (TorqueComponent xComponent in obj.Components)
             {
                 xComponent.Register(obj);
             }
@@ -147,7 +147,7 @@ namespace GarageGames.Torque.Core
             {
                 xComponent.Unregister();
             }
-            foreach (TorqueObject xOther in m_axObjects.ToList())
+            foreach (TorqueObject xOther in m_axObjects)
             {
                 xOther.ParentUnregistered(xObject);
             }
@@ -167,7 +167,7 @@ namespace GarageGames.Torque.Core
 
         internal void Advance(float fDt)
         {
-            foreach (TorqueObject xObject in m_axObjects.ToList())
+            foreach (TorqueObject xObject in m_axObjects)
             {
                 xObject.Advance(fDt);
             }

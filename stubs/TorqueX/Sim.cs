@@ -72,12 +72,7 @@ namespace GarageGames.Torque.Sim
         private double m_fNowMs;
         private int m_iNextId = 1;
 
-        public int Schedule(float fMs, ScheduledEventDelegate xHandler)
-        {
-            return Schedule(fMs, xHandler, null);
-        }
-
-        public int Schedule(float fMs, ScheduledEventDelegate xHandler, object xData)
+        public int Schedule(float fMs, ScheduledEventDelegate xHandler, object xData = null)
         {
             Event xEvent = new Event { m_iId = m_iNextId++, m_fDueMs = m_fNowMs + fMs, m_xHandler = xHandler, m_xData = xData };
             m_axEvents.Add(xEvent);
