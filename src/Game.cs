@@ -88,7 +88,7 @@ namespace StarterGame2D
             catch (Exception e)
             {
                 String s = e.ToString();
-                return ;
+                throw;
             }
         }
 

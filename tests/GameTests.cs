@@ -45,6 +45,7 @@ namespace Tests
                 xProcess.StandardInput.Close();
                 string sOut = xProcess.StandardOutput.ReadToEnd();
                 xProcess.WaitForExit();
+                Assert.Equal(0, xProcess.ExitCode);
                 return sOut;
             }
         }
@@ -59,8 +60,6 @@ namespace Tests
             Script xScript = new Script(axCommands);
             StringWriter xOut = new StringWriter();
             Example.Program.Run(xScript, xOut);
-            // Game.Main hides an exception: a game that stopped early left commands unread.
-            Assert.Null(xScript.ReadLine());
             return xOut.ToString();
         }
 
@@ -96,6 +95,18 @@ namespace Tests
 
             Assert.Equal("scenes: Empty, StartScene | scenes: Empty | scenes: Empty, MainMenu | scenes: Empty, MainMenu | scenes: Empty, MainMenu", Scenes(sOut));
             Assert.Equal(new[] { "object DifficultyPage (0, 0) hidden", "object DifficultyPage (0, 0) visible" }, Lines(sOut, "object DifficultyPage").Skip(1));
+
+            // A game that can't start, here for want of its sound bank, fails and doesn't end as if played.
+            string sBank = Path.Combine(AppContext.BaseDirectory, "data", "sound", "Xbox", "Sound Bank.xsb");
+            File.Move(sBank, sBank + ".off");
+            try
+            {
+                Assert.ThrowsAny<Xunit.Sdk.XunitException>(() => Play("wait 3\n"));
+            }
+            finally
+            {
+                File.Move(sBank + ".off", sBank);
+            }
         }
 
         [Fact]
