@@ -60,6 +60,8 @@ namespace Tests
             Script xScript = new Script(axCommands);
             StringWriter xOut = new StringWriter();
             Example.Program.Run(xScript, xOut);
+            // A game that stopped early left commands unread.
+            Assert.Null(xScript.ReadLine());
             return xOut.ToString();
         }
 
