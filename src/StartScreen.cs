@@ -16,7 +16,7 @@ namespace StarterGame2D
     [TorqueXmlSchemaType]
     public class StartScreen : TorqueComponent, ITickObject
     {
-      public new T2DSceneObject SceneObject
+      public T2DSceneObject SceneObject
       {
         get { return Owner as T2DSceneObject; }
       }
