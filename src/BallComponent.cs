@@ -57,11 +57,11 @@ namespace StarterGame2D
             {
                 Game.Instance.m_xSoundBank.PlayCue("Bounce");
             }
-            m_iMultiplayer++;
+            m_iMultiplier++;
 
             // On every 100th bounce, if fewer than 10 balls are active, 5 balls spawn at the
             // origin, so the total can go past 10, e.g. 9 + 5 = 14.
-            if (m_iMultiplayer % 100 == 0 && RacketBounceBall.Instance.ActiveBalls < 10)
+            if (m_iMultiplier % 100 == 0 && RacketBounceBall.Instance.ActiveBalls < 10)
             {
                 Game.Instance.m_xSoundBank.PlayCue("Multi Ball");
 
@@ -83,7 +83,7 @@ namespace StarterGame2D
 
             // Every 100th bounce is also a multiple of 50, so that collision both spawns balls and
             // adds a life.
-            if (m_iMultiplayer % 50 == 0)
+            if (m_iMultiplier % 50 == 0)
             {
                 Game.Instance.m_xSoundBank.PlayCue("Extra Ball");
                 RacketBounceBall.Instance.AddLife();
@@ -94,11 +94,11 @@ namespace StarterGame2D
         /// Starts at 1, so a new ball scores enemies at base points, and the first reward comes
         /// after 49 hits.
         /// </summary>
-        private int m_iMultiplayer = 1;
+        private int m_iMultiplier = 1;
 
-        public int Multiplayer
+        public int Multiplier
         {
-            get { return m_iMultiplayer; }
+            get { return m_iMultiplier; }
         }
 
 
@@ -119,7 +119,7 @@ namespace StarterGame2D
                 return false;
             }
 
-            m_iMultiplayer = 1;
+            m_iMultiplier = 1;
 
             SceneObject.Name = "Ball";
             // Paired with BallDestroyed on unregister so the racket's active-ball count stays

@@ -49,7 +49,7 @@ namespace StarterGame2D
                 BallComponent xComp = theirObject.Components.FindComponent<BallComponent>();
 
                 // Points grow with the ball's bounce count, e.g. 3 points at 20 bounces gives 60.
-                SpawnerComponent.Instance.AddPoints(Points * xComp.Multiplayer);
+                SpawnerComponent.Instance.AddPoints(Points * xComp.Multiplier);
                 Die();
             }
             else if (theirObject.Name == "Racket")
