@@ -77,7 +77,7 @@ namespace StarterGame2D
             // used.
             PuzzlePhysicsV2.Highscore[] axHighscores = new PuzzlePhysicsV2.Highscore[50];
 
-            int iNumJoinable = Game.Instance.m_xHighscoreComponent.GetHighscores(axHighscores);
+            int iNumHighscores = Game.Instance.m_xHighscoreComponent.GetHighscores(axHighscores);
 
 
             GUIStyle xRootStyle = new GUIStyle();
@@ -104,8 +104,6 @@ namespace StarterGame2D
             xBackground.Position = GUICanvas.Instance.Size * 0.5f - xBackground.Size * 0.5f;
 
 
-            Rectangle xArea = Game.Instance.GraphicsDeviceManager.GraphicsDevice.Viewport.TitleSafeArea;
-
             GUIStyle xScrollStyle = new GUIStyle();
 
             m_xScroller = new GUIScroll();
@@ -123,7 +121,7 @@ namespace StarterGame2D
 
             float fOffset = 20;
 
-            for (int i = 0; i < iNumJoinable; i++)
+            for (int i = 0; i < iNumHighscores; i++)
             {
                 string sToDisplay = axHighscores[i].Gamer + " " + axHighscores[i].Score.ToString(); 
 
@@ -136,13 +134,11 @@ namespace StarterGame2D
                 xText.Folder = m_xScroller;
             }
 
-            if (iNumJoinable == 0)
+            if (iNumHighscores == 0)
             {
-                string s = "There are no Highscores";
-
                 GUIText xText = new GUIText();
                 xText.Style = xTextStyle;
-                xText.Text = s;
+                xText.Text = "There are no Highscores";
                 xText.Position = new Vector2(((fSize - 100) * 0.5f) - (xText.Size.X * 0.5f), 0 * fOffset);
                 xText.Folder = m_xScroller;
             }
