@@ -172,7 +172,7 @@ namespace StarterGame2D
 
         }
 
-        private void AddEnemy0s()
+        private void AddEnemies()
         {
             // Fixed seed: every run at a given difficulty produces the same wave.
             Random xRand = new Random(0);
@@ -220,7 +220,7 @@ namespace StarterGame2D
         
         private void CreateLevel()
         {
-            AddEnemy0s();
+            AddEnemies();
             m_axSpawns.Sort((SpawnObject p1, SpawnObject p2) => p1.m_fTime.CompareTo(p2.m_fTime));
         }
 
