@@ -57,8 +57,7 @@ namespace StarterGame2D
         /// </summary>
         static public void deleteAll()
         {
-          List<T2DSceneObject> axList = new List<T2DSceneObject>() ;
-          axList = TorqueObjectDatabase.Instance.FindObjects<T2DSceneObject>();
+          List<T2DSceneObject> axList = TorqueObjectDatabase.Instance.FindObjects<T2DSceneObject>();
 
           foreach(T2DSceneObject o in axList ) o.MarkForDelete = true ;
         }
@@ -85,9 +84,8 @@ namespace StarterGame2D
                 _myGame = new Game();
                 _myGame.Run();
             }
-            catch (Exception e)
+            catch (Exception)
             {
-                String s = e.ToString();
                 throw;
             }
         }
