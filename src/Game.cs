@@ -77,17 +77,10 @@ namespace StarterGame2D
 
         public static  void Main()
         {
-            try
-            {
-                // Set before Run so Instance is valid once BeginRun and scene components start
-                // calling it.
-                _myGame = new Game();
-                _myGame.Run();
-            }
-            catch (Exception)
-            {
-                throw;
-            }
+            // Set before Run so Instance is valid once BeginRun and scene components start
+            // calling it.
+            _myGame = new Game();
+            _myGame.Run();
         }
 
         protected override void Update(GameTime gameTime)
